@@ -10,6 +10,11 @@ public class PointSystem : Singleton<PointSystem>
 	public Text pointsTextField;
 	public int totalPoints = 10000;
 
+	void Awake ()
+	{
+		Init(this);
+	}
+
 	// Use this for initialization
 	void Start ()
 	{
