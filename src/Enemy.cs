@@ -116,7 +116,7 @@ public class Enemy : MonoBehaviour
 				transform.rotation = Quaternion.LookRotation(pathNodes[currentPathNodeTarget].position - transform.position) * Quaternion.Euler(90, -90, 0);
 
 				//Switch if we have reached the current path node
-				if (transform.position == pathNodes[currentPathNodeTarget].position)
+				if (pathNodes.Count > 1 && transform.position == pathNodes[currentPathNodeTarget].position)
 				{
 					// Ping-pong: reaching the last node reverses the direction and reaching node 0
 					// turns it forward again, e.g. nodes 0,1,2 are visited as 0,1,2,1,0,1.

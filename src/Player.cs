@@ -156,22 +156,22 @@ public class Player : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rotates v3 about up x v3 by the angle to the nearest multiple of snapAngle measured from
-	/// world up; the length is kept.
+	/// Rotates v3 about forward x v3 by the angle to the nearest multiple of snapAngle measured
+	/// from world forward; the length is kept.
 	/// </summary>
 	private Vector3 SnapTo(Vector3 v3, float snapAngle)
 	{
-		float angleFromY = Vector3.Angle(v3, Vector3.up);
+		float angleFromZ = Vector3.Angle(v3, Vector3.forward);
 		
-		// Near-parallel cases are handled separately because the cross product with up is zero
-		// there and would give no axis.
-		if (angleFromY < snapAngle / 2) return Vector3.up * v3.magnitude;
-		if (angleFromY > 180 - snapAngle / 2) return Vector3.down * v3.magnitude;
+		// Near-parallel cases are handled separately because the cross product with forward is
+		// zero there and would give no axis.
+		if (angleFromZ < snapAngle / 2) return Vector3.forward * v3.magnitude;
+		if (angleFromZ > 180 - snapAngle / 2) return Vector3.back * v3.magnitude;
 		
-		float t = Mathf.Round(angleFromY / snapAngle);
-		float deltaAngle = (t * snapAngle) - angleFromY;
+		float t = Mathf.Round(angleFromZ / snapAngle);
+		float deltaAngle = (t * snapAngle) - angleFromZ;
 		
-		Vector3 axis = Vector3.Cross(Vector3.up, v3);
+		Vector3 axis = Vector3.Cross(Vector3.forward, v3);
 		Quaternion q = Quaternion.AngleAxis(deltaAngle, axis);
 		return q * v3;
 	}

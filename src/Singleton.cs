@@ -32,8 +32,8 @@ public class Singleton<T> : MonoBehaviour where T : Component
 		else
 		{
 			Debug.LogError(typeof(T).ToString() + " is a Singleton! Destroying " + gameObject.name + " and continuing with " + Instance.name);
-			// A duplicate is destroyed and the first registered instance is kept.
-			Destroy(gameObject);
+			// A duplicate's object is destroyed and the first registered instance is kept.
+			Destroy(gameObject.gameObject);
 		}
 	}
 }

@@ -54,6 +54,7 @@ public class GameTests
 		Engine.Frame();
 		Assert.Same(points, Singleton<PointSystem>.Instance);
 		Assert.Single(Object.FindObjectsOfType<PointSystem>());
+		Assert.Single(Object.FindObjectsOfType<UnityEngine.UI.Text>(), text => text.name == "Score");
 	}
 
 	[Fact]
@@ -79,7 +80,7 @@ public class GameTests
 	public void FiringSpawnsAMovingBulletAtMostOncePerTimeBetweenShot ()
 	{
 		player.timeBetweenShot = 0.5f;
-		Program.Run("1 0 0 -1 0 fire");
+		Program.Run("1 0 0 -1 0.4 fire");
 		GameObject bullet = GameObject.Find("Bullet(Clone)");
 		Assert.True(bullet.rigidbody.velocity == new Vector3(-15, 0, 0));
 		Assert.True(GameObject.Find("PlayerShotSound").audio.isPlaying);
@@ -131,6 +132,13 @@ public class GameTests
 		Program.Run("20 0 0 0 0");
 		Assert.True(enemy.transform.forward == right);
 		Assert.True(enemy.transform.position == position);
+
+		Engine.Reset();
+		Program.Load();
+		enemy = Object.FindObjectOfType<Enemy>();
+		enemy.pathNodes.RemoveRange(1, 2);
+		Program.Run("2 0 0 0 0");
+		Assert.True(enemy.transform.position == enemy.pathNodes[0].position);
 	}
 
 	[Fact]

@@ -19,6 +19,7 @@ namespace UnityEngine
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
+		public static Vector3 back => new Vector3(0, 0, -1);
 
 		public float magnitude => ((N.Vector3)this).Length();
 		public Vector3 normalized => magnitude < 1e-5f ? zero : this * (1 / magnitude);
