@@ -36,7 +36,7 @@ public class Enemy : MonoBehaviour
 	private bool pathNodeCountingUpwards = true;
 
 	private int initialPointsForKill = 0;
-	private Player[] p;
+	private Player[] players;
 
 	private Light2D light2D;
 	private Light2D_EventEmitter light2DEventEmitter;
@@ -63,7 +63,7 @@ public class Enemy : MonoBehaviour
 		// piles up from one frame to the next.
 		initialPointsForKill = pointsForKill;
 		// Cached once, so players spawned after Start are never counted in the distance checks.
-		p = FindObjectsOfType<Player>();
+		players = FindObjectsOfType<Player>();
 	}
 
 	// Update is called once per frame
@@ -153,7 +153,7 @@ public class Enemy : MonoBehaviour
 			float distanceToPlayer = 10000;
 			Player closestPlayer;
 
-			foreach(Player player in p)
+			foreach(Player player in players)
 			{
 				float tempDist = Vector3.Distance(player.transform.position, transform.position);
 				if (tempDist < distanceToPlayer)
@@ -172,7 +172,7 @@ public class Enemy : MonoBehaviour
 			float distanceToPlayer = 10000;
 			Player closestPlayer;
 			
-			foreach(Player player in p)
+			foreach(Player player in players)
 			{
 				float tempDist = Vector3.Distance(player.transform.position, transform.position);
 				if (tempDist < distanceToPlayer)
