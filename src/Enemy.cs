@@ -151,33 +151,29 @@ public class Enemy : MonoBehaviour
 		{
 			// Starting value; with no players the reward becomes initial + 10000 * 20.
 			float distanceToPlayer = 10000;
-			Player closestPlayer;
 
 			foreach(Player player in players)
 			{
 				float tempDist = Vector3.Distance(player.transform.position, transform.position);
 				if (tempDist < distanceToPlayer)
 				{
-					closestPlayer = player;
 					distanceToPlayer = tempDist;
 				}
 			}
 			
 			// Example: initial 1 with the nearest player 3 units away gives 1 + 60 = 61 points.
 			pointsForKill = Mathf.RoundToInt(initialPointsForKill + distanceToPlayer * 20);
-			pointsTextField.text = string.Empty + pointsForKill;
+			pointsTextField.text = pointsForKill.ToString();
 		}
 		else if (et == enemyType.scoreIncreaseCloser)
 		{
 			float distanceToPlayer = 10000;
-			Player closestPlayer;
 			
 			foreach(Player player in players)
 			{
 				float tempDist = Vector3.Distance(player.transform.position, transform.position);
 				if (tempDist < distanceToPlayer)
 				{
-					closestPlayer = player;
 					distanceToPlayer = tempDist;
 				}
 			}
@@ -186,7 +182,7 @@ public class Enemy : MonoBehaviour
 			// gives -10.
 			pointsForKill = Mathf.RoundToInt(initialPointsForKill + distanceToPlayer * 5 * -1);
 			Debug.Log("Distance to other: " + pointsForKill);
-			pointsTextField.text = string.Empty + pointsForKill;
+			pointsTextField.text = pointsForKill.ToString();
 		}
 	}
 
