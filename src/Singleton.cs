@@ -23,17 +23,17 @@ public class Singleton<T> : MonoBehaviour where T : Component
 		}
 	}
 	
-	protected static void Init(T gameObject)
+	protected static void Init(T newInstance)
 	{
 		if (Instance == null)
 		{
-			instance = gameObject;
+			instance = newInstance;
 		}
 		else
 		{
-			Debug.LogError(typeof(T).ToString() + " is a Singleton! Destroying " + gameObject.name + " and continuing with " + Instance.name);
+			Debug.LogError(typeof(T).ToString() + " is a Singleton! Destroying " + newInstance.name + " and continuing with " + Instance.name);
 			// A duplicate's object is destroyed and the first registered instance is kept.
-			Destroy(gameObject.gameObject);
+			Destroy(newInstance.gameObject);
 		}
 	}
 }
